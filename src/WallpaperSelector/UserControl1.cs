@@ -402,9 +402,11 @@ namespace WallpaperSelector
 			int destWidth = (int)(sourceWidth * nPercent);
 			int destHeight = (int)(sourceHeight * nPercent);
 
-			Bitmap bmPhoto = new Bitmap(Width,Height, PixelFormat.Format24bppRgb);
-			// Keeps the source DPI so the scaled copy reports the same physical resolution.
-			bmPhoto.SetResolution(imgPhoto.HorizontalResolution, imgPhoto.VerticalResolution);
+			Bitmap bmPhoto = new Bitmap(Width,Height, PixelFormat.Format32bppRgb);
+			// Keeps the source DPI, where the source reports one, so the scaled copy reports the
+			// same physical resolution.
+			if ((imgPhoto.HorizontalResolution > 0) && (imgPhoto.VerticalResolution > 0))
+				bmPhoto.SetResolution(imgPhoto.HorizontalResolution, imgPhoto.VerticalResolution);
 
 			Graphics grPhoto = Graphics.FromImage(bmPhoto);
 			grPhoto.Clear(Color.Black);
