@@ -125,7 +125,7 @@ internal class ImageResize
 	}
 
 	/// <summary>
-	/// Offsets start at zero because calculate4Screen sets only one of destX or destY.
+	/// Offsets start at zero until calculate4Screen sets them.
 	/// </summary>
 	public ImageResize ()
 	{
@@ -153,11 +153,13 @@ internal class ImageResize
 			// Convert.ToInt16 rounds the offset and throws OverflowException if it does not fit in
 			// a 16-bit value.
 			_destX = System.Convert.ToInt16((Width - (_sourceWidth * nPercent))/2);
+			_destY = 0;
 		}
 		else
 		{
 			nPercent = nPercentW;
 			_destY = System.Convert.ToInt16((Height - (_sourceHeight * nPercent))/2);
+			_destX = 0;
 		}
 		_destWidth = (int)(_sourceWidth * nPercent);
 		_destHeight = (int)(_sourceHeight * nPercent);

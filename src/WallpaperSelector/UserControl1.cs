@@ -196,16 +196,29 @@ namespace WallpaperSelector
 		private void updatePreview(string strFilename, PictureBox imgPre)
 		{
 			// An empty name is skipped. The picture is rescaled to the current preview size each
-			// time it is called.
+			// time it is called. The file and the preview it replaces are freed once it is drawn.
 			if (strFilename != "")
 			{
-				Bitmap imgPhoto = new Bitmap(strFilename);
+				Image imgOld = imgPre.Image;
+				Bitmap imgPhoto;
+				try
+				{
+					imgPhoto = new Bitmap(strFilename);
+				}
+				catch (System.Exception)
+				{
+					// A file that is gone or holds no picture leaves the preview empty.
+					imgPre.Image = null;
+					if (imgOld != null) imgOld.Dispose();
+					return;
+				}
 				// A zero-sized preview, such as a collapsed pane, is not drawn into.
 				if ((imgPhoto != null) && (imgPreview != null) && ((imgPreview.Width > 0) && (imgPreview.Height > 0)))
 				{
-					imgPhoto = (Bitmap)FixedSize(imgPhoto, imgPreview.Width, imgPreview.Height);
-					imgPre.Image = imgPhoto;
+					imgPre.Image = FixedSize(imgPhoto, imgPreview.Width, imgPreview.Height);
+					if (imgOld != null) imgOld.Dispose();
 				}
+				imgPhoto.Dispose();
 			}
 		}
 

@@ -104,8 +104,7 @@ namespace WallpaperSelector.Tests
 		/// </summary>
 		private System.Windows.Forms.PictureBox Select(string strPath)
 		{
-			ucSelector.clbFiles.Items.Add(strPath, System.Windows.Forms.CheckState.Checked);
-			ucSelector.clbFiles.SelectedIndex = 0;
+			ucSelector.clbFiles.SelectedIndex = ucSelector.clbFiles.Items.Add(strPath, System.Windows.Forms.CheckState.Checked);
 			System.Windows.Forms.PictureBox imgPreview = Find<System.Windows.Forms.PictureBox>("imgPreview");
 			imgPreview.Refresh();
 			System.Windows.Forms.Application.DoEvents();
@@ -176,18 +175,26 @@ namespace WallpaperSelector.Tests
 			Assert.True(ScreenPixel(imgPreview, imgPreview.Width / 2, imgPreview.Height / 2).R > 200);
 			Assert.Equal(System.Drawing.Color.Black.ToArgb(), ScreenPixel(imgPreview, imgPreview.Width / 2, 2).ToArgb());
 			Assert.Equal(System.Drawing.Color.Black.ToArgb(), ScreenPixel(imgPreview, imgPreview.Width / 2, imgPreview.Height - 3).ToArgb());
+
+			// A file that holds no picture leaves the preview empty.
+			string strText = System.IO.Path.Combine(strDir, "notes.txt");
+			System.IO.File.WriteAllText(strText, "not a picture");
+			Assert.Null(Select(strText).Image);
 		}
 
 		[Fact]
 		public void PreviewFollowsThePaneSize()
 		{
 			System.Windows.Forms.PictureBox imgPreview = Select(Picture("wide.png", System.Drawing.Imaging.ImageFormat.Png));
+			System.Drawing.Image imgBefore = imgPreview.Image;
 
 			frmHost.ClientSize = new System.Drawing.Size(600, 400);
 			System.Windows.Forms.Application.DoEvents();
 
 			Assert.Equal(new System.Drawing.Size(389, 400), imgPreview.Size);
 			Assert.Equal(imgPreview.Size, imgPreview.Image.Size);
+			// The preview that was replaced is freed: a disposed image has no size.
+			Assert.Throws<System.ArgumentException>(() => imgBefore.Width);
 		}
 
 		[Fact]
