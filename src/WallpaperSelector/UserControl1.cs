@@ -181,7 +181,7 @@ namespace WallpaperSelector
 			{
 				for (int i=0;i < ofdFileSelector.FileNames.Length;i++)
 				{
-					clbFiles.Items.Add(ofdFileSelector.FileNames[i].ToString(),CheckState.Checked);
+					clbFiles.Items.Add(ofdFileSelector.FileNames[i],CheckState.Checked);
 				}
 			}
 		}
@@ -245,8 +245,8 @@ namespace WallpaperSelector
 			float iHh;
             float iVh;
             // Uses the higher DPI of the two pictures, horizontally and vertically.
-            iHh = (float) (imgPhoto1.HorizontalResolution>imgPhoto2.HorizontalResolution ? imgPhoto1.HorizontalResolution : imgPhoto2.HorizontalResolution);
-            iVh = (float) (imgPhoto1.VerticalResolution>imgPhoto2.VerticalResolution ? imgPhoto1.VerticalResolution : imgPhoto2.VerticalResolution);
+            iHh = imgPhoto1.HorizontalResolution>imgPhoto2.HorizontalResolution ? imgPhoto1.HorizontalResolution : imgPhoto2.HorizontalResolution;
+            iVh = imgPhoto1.VerticalResolution>imgPhoto2.VerticalResolution ? imgPhoto1.VerticalResolution : imgPhoto2.VerticalResolution;
             bmPhoto.SetResolution(iHh,iVh);
 
 
